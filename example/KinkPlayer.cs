@@ -47,6 +47,7 @@ public static class KinkPlayer
 		path.lr = path.gameObject.AddComponent<LineRenderer>();
 		path.lr.material.SetColor("_Color", curveColor);
 		trace.dot = new GameObject("Dot").AddComponent<Dot>().transform;
+		trace.dot.localScale = Vector3.zero;
 		var trial = new GameObject("TrialControl").AddComponent<TrialControl>();
 		trial.gameObject.AddComponent<AudioSource>();
 		trial.koin = Clip("koin");
