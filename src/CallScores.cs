@@ -180,7 +180,7 @@ public class GUIScores : MonoBehaviour
 					linesplit = lines[linea].Split(" "[0]);
 					numberlist += "\n\n" + linesplit[0];
 					playerlist += "\n\n" + lines[linea].Substring(linesplit[0].Length, lines[linea].Length - linesplit[linesplit.Length - 1].Length - linesplit[0].Length );
-					playerlist = playerlist.Substring(0, playerlist.Length - linesplit[0].Length);
+					playerlist = playerlist.Substring(0, playerlist.Length - 1);
 					scorelist += "\n\n" + String.Format("{0:n0}",UnityBuiltins.parseInt(linesplit[linesplit.Length - 1]));
 				}
 				numberlist = numberlist.Substring(1);
