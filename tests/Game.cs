@@ -10,10 +10,12 @@ using Xunit;
 public class Game
 {
 	public string prefs = System.IO.Path.GetTempFileName();
+	public const string Unreachable = "http://127.0.0.1:9";
 
 	public Game()
 	{
 		PlayerPrefs.file = prefs;
+		System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy(Unreachable);
 		Player.objects.Clear();
 		Player.ended = Player.closed = Player.quitSent = Input.mouseButton = GUIAbout.unlocked = GUISettingss.relaxMode = GUISettingss.thickTrace = false;
 		GUIAbout.koins = GUISettingss.scoresList = 0;

@@ -92,7 +92,7 @@ public class ServerTests : Game, IDisposable
 	[Fact]
 	public void AServerThatCannotBeReachedIsSaid()
 	{
-		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
+		HttpClient.DefaultProxy = new WebProxy(Unreachable);
 		OpenScores(1050);
 		Assert.True(Shows(Text("ScoresInternetToGet")));
 		Post("alice");

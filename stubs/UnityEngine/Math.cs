@@ -26,21 +26,15 @@ namespace UnityEngine
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
-		public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z); }
 	}
 
+	// Kink's GUI rotates nothing: rotations are not kept.
 	public struct Quaternion
 	{
-		public float x, y, z, w;
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			var h = angle * Mathf.Deg2Rad / 2;
-			var a = axis.normalized * (float)Math.Sin(h);
-			return new Quaternion { x = a.x, y = a.y, z = a.z, w = (float)Math.Cos(h) };
-		}
+		public static Quaternion AngleAxis(float angle, Vector3 axis) { return new Quaternion(); }
 	}
 
-	// GUI matrices: translation and scale (Kink rotates nothing).
+	// GUI matrices: translation and scale.
 	public struct Matrix4x4
 	{
 		public Vector3 translation, scale;

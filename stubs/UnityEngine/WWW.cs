@@ -51,7 +51,6 @@ namespace UnityEngine
 		}
 
 		internal void Wait() { request.Wait(); }
-		public bool isDone { get { return request.IsCompleted; } }
 		public string text { get { Wait(); return body; } }
 		public string error { get { Wait(); return failure; } }
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
