@@ -69,4 +69,21 @@ public class RoundTests : Game
 		WaitFor(() => Shows("Kinked"));
 		Assert.Equal(2, Trace.lives);
 	}
+
+	[Theory]
+	[InlineData(10, "Level Up", 1, 100)]
+	[InlineData(20, "Try Again", 0, -100)]
+	public void ATraceBesideTheCurveIsJudgedByHowFarItStrays(int pixels, string message, int levels, int points)
+	{
+		WaitFor(() => Trace.state == 0);
+		int level = Trace.level;
+		Trace.score = 5000;
+		var beside = new Vector3(pixels * 2 * 5f / Screen.height, 0, 0);
+		Run("down " + Mouse(global::Path.pathPoints[0] + beside));
+		foreach (var p in global::Path.pathPoints.Skip(1)) Run("move " + Mouse(p + beside), "frames 1");
+		Run("up");
+		WaitFor(() => Shows(message));
+		Assert.Equal(level + levels, Trace.level);
+		Assert.InRange(Trace.score - 5000 - points * Trace.level * GUISettingss.selectionLevel, 0, global::Path.pathPoints.Count);
+	}
 }
