@@ -104,6 +104,8 @@ public static class KinkPlayer
 		return string.Empty;
 	}
 
+	public static Camera SceneCamera() { return Player.objects.SelectMany(o => o.components).OfType<Camera>().FirstOrDefault(); }
+
 	static string Mouse(Camera camera, Vector3 world)
 	{
 		var p = camera.WorldToScreenPoint(world);
@@ -116,7 +118,7 @@ public static class KinkPlayer
 		var text = new StringBuilder();
 		text.AppendFormat("scene {0} frame {1} time {2:0.00}\n", Application.loadedLevelName, Player.frame, Time.time);
 		foreach (var item in GUI.drawn.Where(i => i.text.Length > 0)) text.AppendLine(item.ToString());
-		var camera = Player.objects.SelectMany(o => o.components).OfType<Camera>().FirstOrDefault();
+		var camera = SceneCamera();
 		if (camera != null)
 		{
 			foreach (var line in Player.objects.SelectMany(o => o.components).OfType<LineRenderer>())

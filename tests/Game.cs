@@ -39,8 +39,7 @@ public class Game
 
 	public static string Mouse(Vector3 world)
 	{
-		var camera = Player.objects.SelectMany(o => o.components).OfType<Camera>().First();
-		var p = camera.WorldToScreenPoint(world);
+		var p = KinkPlayer.SceneCamera().WorldToScreenPoint(world);
 		return FormattableString.Invariant($"{p.x} {p.y}");
 	}
 

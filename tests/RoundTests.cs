@@ -12,9 +12,8 @@ public class RoundTests : Game
 		Assert.Equal(nodes, global::Path.nodes.Length);
 		Assert.Equal(global::Path.nodes[0], global::Path.nodes[nodes - 1]);
 		Assert.True(Vector3.Distance(global::Path.pathPoints[0], global::Path.pathPoints.Last()) < 0.01f);
-		var camera = Player.objects.SelectMany(o => o.components).OfType<Camera>().First();
 		var curve = Player.objects.First(o => o.name == "curve").GetComponent<LineRenderer>();
-		Assert.All(curve.positions.Select(camera.WorldToScreenPoint), p => Assert.True(p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height));
+		Assert.All(curve.positions.Select(KinkPlayer.SceneCamera().WorldToScreenPoint), p => Assert.True(p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height));
 	}
 
 	[Fact]

@@ -32,7 +32,7 @@ namespace UnityEngine
 			scenes[name]();
 		}
 
-		static IEnumerable<MonoBehaviour> Behaviours() { return objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList(); }
+		static IEnumerable<MonoBehaviour> Behaviours() { return objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList(); }
 
 		static void Send(MonoBehaviour b, string message)
 		{
