@@ -13,7 +13,7 @@ public class Dot : MonoBehaviour {
 	[System.NonSerialized]
 	public static Vector3[] pathPoints;
 	
-	float speedd;
+	float speed;
 	
 	[System.NonSerialized]
 	public static float vel=24;
@@ -43,9 +43,9 @@ public class Dot : MonoBehaviour {
 		{
 			
 				if(GUISettingss.thickTrace)
-				speedd = vel / Path.pathPoints.Count;
+				speed = vel / Path.pathPoints.Count;
 			else 
-				speedd = vel / Path.pathPoints.Count;
+				speed = vel / Path.pathPoints.Count;
 			
 			transform.position = pathPoints[index];
 			fraction = index*1f / pathPoints.Length;
@@ -73,9 +73,9 @@ public class Dot : MonoBehaviour {
 							transform.position = iTween.PointOnPath(pathPoints, fraction);
 							{
 								if(!inverted)
-									fraction += Time.deltaTime * speedd;
+									fraction += Time.deltaTime * speed;
 								else 
-									fraction -= Time.deltaTime * speedd;
+									fraction -= Time.deltaTime * speed;
 							}
 						}
 						
