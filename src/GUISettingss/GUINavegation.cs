@@ -48,7 +48,7 @@ public class GUINavegation : MonoBehaviour
 		if (Application.loadedLevelName != "Game")
 		{
 			Trace.fadeTarget = 0;
-			Trace.fadeCount = (int)Mathf.Lerp((float)Trace.fadeCount, (float)Trace.fadeTarget, Time.deltaTime * 2f);
+			Trace.fadeCount = (int)Mathf.Lerp(Trace.fadeCount, Trace.fadeTarget, Time.deltaTime * 2f);
 		}
 
 		if (newColor != myColor)
@@ -71,7 +71,7 @@ public class GUINavegation : MonoBehaviour
 		// Cockpit-screne virtual dimensions sizes adjustement
 		if (Screen.width < GUISettingss.widthLimit || PlayIntroSound.mobile)
 		{
-			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0f, new Vector3(0, 1, 0)), new Vector3((1f * Screen.width / (GUISettingss.widthLimit)), (1f * Screen.width / (GUISettingss.widthLimit)), 1));
+			GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0f, new Vector3(0, 1, 0)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1));
 			maxwidth = GUISettingss.widthLimit;
 			maxheight = GUISettingss.widthLimit * Screen.height / Screen.width;
 		}

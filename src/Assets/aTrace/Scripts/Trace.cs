@@ -61,7 +61,7 @@ public class Trace : MonoBehaviour
 		cap1.material.SetColor("_Color", blueColor);
 		cap2.material.SetColor("_Color", blueColor);
 		var tempc1 = messageSkin.label.normal.textColor;
-		tempc1.a =  (float)0;
+		tempc1.a = 0;
 		messageSkin.label.normal.textColor = tempc1;
 		scoreSkin.label.normal.textColor = GUINavegation.newColor;
 		if (GUISettingss.startNewGame == true) {
@@ -138,7 +138,7 @@ public class Trace : MonoBehaviour
 				yield return null;
 			}
 			var tempc2 = messageSkin.label.normal.textColor;
-			tempc2.a =  (float)0;
+			tempc2.a = 0;
 			messageSkin.label.normal.textColor = tempc2;
 		}
 	}
@@ -415,7 +415,7 @@ public class Trace : MonoBehaviour
 	
 	public virtual void OnGUI()
 	{
-		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1 *  1f * Screen.width/GUISettingss.widthLimit, 1 *  1f * Screen.width/GUISettingss.widthLimit, ( float)1));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1f * Screen.width/GUISettingss.widthLimit, 1f * Screen.width/GUISettingss.widthLimit, 1));
 		var widthRestricted = GUISettingss.widthLimit;
 		var heightRestricted = GUISettingss.widthLimit * Screen.height/Screen.width;
 		messageSkin.label.fontSize = 128;
@@ -431,7 +431,7 @@ public class Trace : MonoBehaviour
 		scoreSkin.label.normal.textColor = GUINavegation.newColor;
 		if (GUISettingss.relaxMode == false) {
 			GUI.skin.label.alignment = TextAnchor.UpperLeft;
-			GUI.Label(new Rect( (float)20 - fadeCount, heightRestricted - 60, 400, 100), LanguageManager.GetText("Score") + "  " + score);
+			GUI.Label(new Rect(20 - fadeCount, heightRestricted - 60, 400, 100), LanguageManager.GetText("Score") + "  " + score);
 			GUI.skin.label.alignment = TextAnchor.UpperRight;
 			GUI.Label(new Rect(widthRestricted - 420 + fadeCount * 1.5f, heightRestricted - 60, 400, 100), LanguageManager.GetText("Level") + "  " + level);
 		}
