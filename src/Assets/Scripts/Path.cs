@@ -121,8 +121,6 @@ using System.Collections.Generic;
 	
 	public virtual void SetLinePoints()
 	{
-		pathPoints=new List<Vector3>();
-		
   int lrRes = 20;
    int calcRes = (nodes.Length - 1) * lrRes + 1;	//Number of segments generated		
 		
@@ -135,10 +133,9 @@ using System.Collections.Generic;
 			    t = n / (float)(calcRes -1 );
  			    pathPoints.Add(iTween.PointOnPath(nodes, t));
 			}
-			 float index=t;	
-			 int count=(int)(pathLength*lrRes*1/nodeGap);
+			 int count=(int)(pathLength*lrRes/nodeGap);
 			for (int num=1; num<count+1; num++) {
- 			    pathPoints.Add(iTween.PointOnPath(nodes, index +(1-index)*(num*1.0f/count)));
+ 			    pathPoints.Add(iTween.PointOnPath(nodes, t +(1-t)*(num*1.0f/count)));
 			}
 		Dot.pathPoints=new Vector3[pathPoints.Count];
 		int m=0;
@@ -389,11 +386,9 @@ using System.Collections.Generic;
 				newNodes[i]=nodes[i];
 			}
 			
-			Color oldColor=new Color();
-			oldColor=lr.material.GetColor("_Color");
-			Color newColor=new Color();
+			Color oldColor=lr.material.GetColor("_Color");
 				HSBColor randomHSB=new HSBColor(Random.Range(0.0f,1.0f),.8f,.8f,alfa);
-		 		newColor=randomHSB.ToColor();
+		 		Color newColor=randomHSB.ToColor();
 			
 				
 		        float  startTime=Time.time;
