@@ -152,8 +152,4 @@ public class GUINavegation : MonoBehaviour
 		if (quitting)
 			Application.Quit();
 	}
-
-	public virtual void Main()
-	{
-	}
 }

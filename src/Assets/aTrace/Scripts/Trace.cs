@@ -447,8 +447,4 @@ public class Trace : MonoBehaviour
 			GUI.Label(new Rect(widthRestricted * 0.5f - 00, heightRestricted - 50 + fadeCount * 0.5f, 100, 100), circle);
 		}
 	}
-	
-	public virtual void Main()
-	{
-	}
 }
