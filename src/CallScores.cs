@@ -165,19 +165,19 @@ public class GUIScores : MonoBehaviour
 			yield break;
 		}else{
 			puntajes = hs_get.text;
-			lines = puntajes.Split("\n"[0]);
-			linecount = (lines.Length) - 1;
-			var linesplit = lines[linecount - 1].Split(" "[0]);
+			lines = puntajes.Split('\n');
+			linecount = lines.Length - 1;
+			var linesplit = lines[linecount - 1].Split(' ');
 			var lineelements = linesplit.Length - 1;
 			lastscore = UnityBuiltins.parseInt(linesplit[lineelements]);
-			if(lines.Length > 9) secondscore = UnityBuiltins.parseInt((lines[9].Split(" "[0]))[(lines[9].Split(" "[0])).Length - 1]);
+			if(lines.Length > 9) secondscore = UnityBuiltins.parseInt(lines[9].Split(' ')[lines[9].Split(' ').Length - 1]);
 			if(lines.Length > 1){
 				errormsg = string.Empty;
 				numberlist = string.Empty;
 				playerlist = string.Empty;
 				scorelist = string.Empty;
 				for(var linea=0;linea<lines.Length-1;linea++){
-					linesplit = lines[linea].Split(" "[0]);
+					linesplit = lines[linea].Split(' ');
 					numberlist += "\n\n" + linesplit[0];
 					playerlist += "\n\n" + lines[linea].Substring(linesplit[0].Length, lines[linea].Length - linesplit[linesplit.Length - 1].Length - linesplit[0].Length );
 					playerlist = playerlist.Substring(0, playerlist.Length - 1);
